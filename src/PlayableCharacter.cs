@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[CreateAssetMenu]
+public class PlayableCharacter : ScriptableObject
+{
+    public AudioClip ConfirmClip;
+    public Sprite Avatar;
+}
