@@ -19,7 +19,7 @@ public static class Scene
         var held = inputs.Select(i => i.Split('=')).ToList();
         foreach (var input in held)
             Input.Set(input[0], input.Length > 1 ? float.Parse(input[1], CultureInfo.InvariantCulture) : 1f);
-        for (var frames = (int)Math.Round(seconds * 50f); frames > 0 && !Application.quitRequested; frames--)
+        for (var frames = (int)Math.Round(seconds * 50f); frames > 0; frames--)
             Engine.Step(0.02f);
         foreach (var input in held)
             Input.Set(input[0], 0f);
