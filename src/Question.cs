@@ -41,7 +41,7 @@ public class Question : ScriptableObject
 
     internal string GetOrdered(int i)
     {
-        switch (i)
+        switch (order[i])
         {
             case 0:
                 return Answer1;

@@ -17,6 +17,8 @@ public class GameTests
 
     static PlayerController Guesser(params string[] slots) => slots.Select(Player).First(p => p.ControlledPawn.IsSpectator);
 
+    static string[] Answers(Question q) => new[] { q.Answer1, q.Answer2, q.Answer3, q.Answer4 };
+
     static Vector3 Spot(Component c) => new Vector3(c.transform.position.x, c.transform.position.y, 0f);
 
     static WorldController Load()
@@ -177,7 +179,7 @@ public class GameTests
         Scene.Hold(3f);
         Assert.True(solution.gameObject.activeSelf);
         var answer = solution.Text.text;
-        Assert.Contains(world.AviableQuestions, q => new[] { q.Answer1, q.Answer2, q.Answer3, q.Answer4 }.Contains(answer));
+        Assert.Contains(world.AviableQuestions, q => Answers(q).Contains(answer));
         Scene.Hold(3f);
         Assert.True(solution.Continuation.gameObject.activeSelf);
         Assert.Equal("6", world.SnakeCount.Text.text);
@@ -188,7 +190,8 @@ public class GameTests
         Scene.Hold(6.1f);
         Assert.Equal(GameState.Playing, world.CurrentState);
         var texts = world.AnswerButtons.Select(b => b.Text.text).ToList();
-        var question = world.AviableQuestions.Single(q => new[] { q.Answer1, q.Answer2, q.Answer3, q.Answer4 }.OrderBy(a => a).SequenceEqual(texts.OrderBy(a => a)));
+        var question = world.AviableQuestions.Single(q => Answers(q).OrderBy(a => a).SequenceEqual(texts.OrderBy(a => a)));
+        Assert.Equal(question.order.Select(i => Answers(question)[i]), texts);
         Assert.Equal(answer, world.AnswerButtons.Single(b => b.IsValidAnswer).Text.text);
         Assert.Equal("60", world.SnakeCount.Text.text);
         Scene.Hold(1f);
@@ -357,5 +360,7 @@ public class GameTests
             question.GenerateRandomOrder();
             Assert.Equal(new[] { 0, 1, 2, 3 }, question.order.OrderBy(n => n));
         }
+        question.order = new[] { 3, 2, 1, 0 };
+        Assert.Equal(Answers(question).Reverse(), Enumerable.Range(0, 4).Select(question.GetOrdered));
     }
 }
