@@ -83,9 +83,10 @@ namespace UnityEngine
 
         public void SetTrigger(string name)
         {
-            if (enabled)
-                Engine.Show(gameObject, "animates " + name);
-            if (enabled && events.TryGetValue(name, out var e))
+            if (!enabled)
+                return;
+            Engine.Show(gameObject, "animates " + name);
+            if (events.TryGetValue(name, out var e))
                 Engine.Schedule(Time.realtimeSinceStartup + e.clipLength, gameObject, e.method, e.argument);
         }
     }
