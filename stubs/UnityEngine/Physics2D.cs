@@ -66,9 +66,11 @@ namespace UnityEngine
                 var to = from + (Vector3)(body.velocity * seconds);
                 body.transform.position = to;
                 var own = body.GetComponent<BoxCollider2D>();
+                if (own == null)
+                    continue;
                 foreach (var other in colliders)
                 {
-                    if (own == null || other.gameObject == body.gameObject || other.isTrigger || !Overlaps(own, to, other) || Overlaps(own, from, other) || ignored.Contains((own, other)))
+                    if (other.gameObject == body.gameObject || other.isTrigger || !Overlaps(own, to, other) || Overlaps(own, from, other) || ignored.Contains((own, other)))
                         continue;
                     Engine.SendAll(body.gameObject, "OnCollisionEnter2D", new Collision2D(other));
                     Engine.SendAll(other.gameObject, "OnCollisionEnter2D", new Collision2D(own));
