@@ -13,12 +13,12 @@ public static class Scene
         SceneManager.LoadScene(0);
     }
 
-    // Runs the game for that many seconds in frames of 1/50 s, with inputs NAME or NAME=VALUE held.
+    // Runs the game for that many seconds in frames of 1/50 s, with inputs NAME or NAME=VALUE held (1 if VALUE is no number).
     public static void Hold(float seconds, params string[] inputs)
     {
         var held = inputs.Select(i => i.Split('=')).ToList();
         foreach (var input in held)
-            Input.Set(input[0], input.Length > 1 ? float.Parse(input[1], CultureInfo.InvariantCulture) : 1f);
+            Input.Set(input[0], input.Length > 1 && float.TryParse(input[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var value) ? value : 1f);
         for (var frames = (int)Math.Round(seconds * 50f); frames > 0; frames--)
             Engine.Step(0.02f);
         foreach (var input in held)

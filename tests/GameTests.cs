@@ -93,6 +93,10 @@ public class GameTests
         Assert.Equal(4, new[] { "K2", "J1", "K1", "J3" }.Select(s => Player(s).ControlledPawn.CurrentCharacter).Distinct().Count());
         Press("_Jump", "J4");
         Assert.Null(Player("J4").ControlledPawn);
+        Press("_Jump=", "J1");
+        Press("_Jump=x", "K1");
+        Assert.Equal(PlayerMatchState.WaitingForMatch, Player("J1").MatchState);
+        Assert.Equal(PlayerMatchState.WaitingForMatch, Player("K1").MatchState);
     }
 
     [Fact]
