@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class ShowSolution2 : EventSequence
+public class ShowSolution_EndRoundBtn : EventSequence
 {
     public WorldController WC;
     public TextMesh Text;

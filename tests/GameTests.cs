@@ -234,9 +234,9 @@ public class GameTests
         Assert.Same(pawn.PawnResponse.SuccessSprite, pawn.PawnResponse.SpriteRenderer.sprite);
 
         Scene.Hold(2.1f);
-        var solution2 = (ShowSolution2)world.SnakeCount.Continuation;
-        Assert.True(solution2.gameObject.activeSelf);
-        Assert.Equal(answer, solution2.Text.text);
+        var endRoundSolution = (ShowSolution_EndRoundBtn)world.SnakeCount.Continuation;
+        Assert.True(endRoundSolution.gameObject.activeSelf);
+        Assert.Equal(answer, endRoundSolution.Text.text);
         Assert.All(world.AnswerButtons, b => Assert.Equal(string.Empty, b.Text.text));
         Assert.Null(pawn.PawnResponse.SpriteRenderer.sprite);
         Scene.Hold(3f);
